@@ -1,4 +1,4 @@
-using Kladovaya.Core;
+using Kladovaya;
 
 namespace Kladovaya.Peoples
 {

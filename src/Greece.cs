@@ -1,4 +1,4 @@
-using Kladovaya.Models;
+using Kladovaya;
 
 namespace Kladovaya.Peoples
 {

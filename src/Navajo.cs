@@ -1,4 +1,4 @@
-using Kladovaya.Models;
+using Kladovaya;
 using System.Windows;
 
 namespace Kladovaya.Peoples

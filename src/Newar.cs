@@ -1,4 +1,4 @@
-using Kladovaya.Model;
+using Kladovaya;
 
 namespace Kladovaya.Peoples
 {

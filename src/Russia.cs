@@ -1,4 +1,4 @@
-using Kladovaya.Rites;
+using Kladovaya;
 
 namespace Kladovaya.Peoples
 {
