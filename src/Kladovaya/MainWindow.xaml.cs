@@ -69,8 +69,8 @@ namespace Kladovaya
             // An angle of 90° runs the gradient from top to bottom, so the bottom colour is behind
             // the lower part of the image.
             Sky.Background = new LinearGradientBrush(top, bottom, 90);
-            // яркость фона — для контраста надписи
-            double lum = (0.299 * bottom.R + 0.587 * bottom.G + 0.114 * bottom.B) / 255.0;
+            // яркость верха неба, на котором лежит плашка, — для контраста надписи
+            double lum = (0.299 * top.R + 0.587 * top.G + 0.114 * top.B) / 255.0;
             bool light = lum > 0.5;
             TimeBadge.Foreground = light ? (Brush)FindResource("CharcoalBrush") : (Brush)FindResource("ClayLightBrush");
             BadgePlate.Background = new SolidColorBrush(light

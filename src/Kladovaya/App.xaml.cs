@@ -1,0 +1,8 @@
+using System.Windows;
+
+namespace Kladovaya
+{
+    public partial class App : Application
+    {
+    }
+}
