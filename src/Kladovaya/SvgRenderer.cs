@@ -97,14 +97,14 @@ namespace Kladovaya
         private static DrawingGroup Parse(XElement root)
         {
             var dg = new DrawingGroup();
-            double vbW = 400, vbH = 500;
+            double vbX = 0, vbY = 0, vbW = 400, vbH = 500;
             string vb = (string)root.Attribute("viewBox");
             if (vb != null)
             {
                 var n = Nums(vb);
                 if (n.Length == 4)
                 {
-                    vbW = n[2]; vbH = n[3];
+                    vbX = n[0]; vbY = n[1]; vbW = n[2]; vbH = n[3];
                     // The offset moves the viewBox origin to 0,0. For example, viewBox="-50 -50
                     // 400 500" shifts every child by (+50,+50).
                     if (n[0] != 0 || n[1] != 0) dg.Transform = new TranslateTransform(-n[0], -n[1]);
@@ -120,7 +120,7 @@ namespace Kladovaya
             // WPF would size the image to the ink bounds, and masks with different margins would
             // scale and centre differently.
             dg.Children.Add(new GeometryDrawing(Brushes.Transparent, null,
-                new RectangleGeometry(new Rect(0, 0, vbW, vbH))));
+                new RectangleGeometry(new Rect(vbX, vbY, vbW, vbH))));
 
             var style = new Style();
             foreach (var el in root.Elements()) Walk(el, style, dg);
